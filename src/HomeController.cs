@@ -21,8 +21,8 @@ public class HomeController : MonoBehaviour {
 		GameMaster.PreloadBanner();
 		
 		if (GameMaster.CurrMapId < 0){
-			// Each map covers 100 user levels, e.g. level 250 opens map 2.
-			int currMap = Mathf.FloorToInt(GameMaster.UserLevel/100);
+			// Each map covers 100 user levels, e.g. level 250 opens map 2; past the last map (401 after 302) the last one opens.
+			int currMap = Mathf.Min(Mathf.FloorToInt(GameMaster.UserLevel/100), ListMapButton.Length - 1);
 			SetDefaultOpenMap(currMap);
 			ListMapButton[currMap].GetComponent<MapController>().IsSelected = true;
 			// Scrolls the button's parent so the selected map's button sits at its stored posY.
