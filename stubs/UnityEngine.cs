@@ -442,7 +442,7 @@ namespace UnityEngine
 		{
 			var s = Get(i);
 			Application.loadedLevel = i; Application.loadedLevelName = s.name;
-			foreach (var g in all.ToList()) if (!g.dead && g.tr.par == null && !g.kept && !g.IsPrefab) Kill(g);
+			foreach (var g in all.ToList()) if (!g.dead && g.tr.par == null && !g.kept) Kill(g);
 			building = true;
 			try { s.build(); }
 			finally { building = false; }
