@@ -1,0 +1,36 @@
+using UnityEngine;
+
+// Does the animation clips' part: no clip plays here, so this sends the events their keys would send.
+public class ClipEvents : MonoBehaviour {
+	EnemyController enemy;
+	Animator ani;
+	string state;
+	float lastTime;
+	float nextEvent;
+
+	void Start () {
+		enemy = GetComponent<EnemyController>();
+		ani = GetComponent<Animator>();
+	}
+
+	void Update () {
+		float t = ani.StateTime;
+		// A new play of a state starts its clip over.
+		if (ani.StateName != state || t < lastTime) {
+			state = ani.StateName;
+			nextEvent = 0.5f;
+		}
+		lastTime = t;
+		if (t < nextEvent) return;
+		if (state == "Rifle_Crouch2Idle_To_Throw" || state == "Rifle_Grenade_Throw_Single") {
+			// The grenade comes to hand at 0.5 s and leaves it at 1 s.
+			if (nextEvent == 0.5f) enemy.InitGrenade();
+			else if (nextEvent == 1f) enemy.ThrowGrenadeToTarget();
+			nextEvent += 0.5f;
+		} else if (enemy.Status == 3 || enemy.Status == 4) {
+			// A firing clip shoots every 0.5 s.
+			enemy.Fire();
+			nextEvent += 0.5f;
+		}
+	}
+}
