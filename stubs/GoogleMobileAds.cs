@@ -4,10 +4,10 @@ namespace GoogleMobileAds.Api
 {
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(), SmartBanner = new AdSize();
+		public static readonly AdSize Banner = new AdSize();
 	}
 
-	public enum AdPosition { Top, Bottom }
+	public enum AdPosition { Bottom = 1 }
 
 	public class AdRequest
 	{

@@ -8,9 +8,8 @@ namespace Soomla
 {
 	public abstract class SoomlaEntity
 	{
-		public string Name, Description;
 		protected string ID;
-		protected SoomlaEntity(string name, string description, string id) { Name = name; Description = description; ID = id; }
+		protected SoomlaEntity(string name, string description, string id) { ID = id; }
 	}
 }
 
@@ -35,15 +34,12 @@ namespace Soomla.Store
 
 	public class PurchaseWithMarket : PurchaseType
 	{
-		public string ProductId;
-		public double Price;
-		public PurchaseWithMarket(string productId, double price) { ProductId = productId; Price = price; }
+		public PurchaseWithMarket(string productId, double price) { }
 	}
 
 	public abstract class PurchasableVirtualItem : VirtualItem
 	{
-		public PurchaseType PurchaseType;
-		protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId) { PurchaseType = purchaseType; }
+		protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId) { }
 	}
 
 	public class VirtualCurrency : VirtualItem
@@ -64,12 +60,7 @@ namespace Soomla.Store
 		public VirtualGood(string name, string description, string itemId, PurchaseType purchaseType) : base(name, description, itemId, purchaseType) { }
 	}
 
-	public class VirtualCategory
-	{
-		public string Name;
-		public List<string> GoodItemIds;
-		public VirtualCategory(string name, List<string> goodItemIds) { Name = name; GoodItemIds = goodItemIds; }
-	}
+	public class VirtualCategory { }
 
 	public class VirtualItemNotFoundException : Exception
 	{
@@ -106,7 +97,7 @@ namespace Soomla.Store
 
 	public static class StoreInventory
 	{
-		public static void BuyItem(string itemId, string payload = "")
+		public static void BuyItem(string itemId)
 		{
 			var a = SoomlaStore.assets;
 			var item = a == null ? null : a.GetCurrencyPacks().Cast<PurchasableVirtualItem>().Concat(a.GetGoods()).FirstOrDefault(i => i.ItemId == itemId);
@@ -116,7 +107,7 @@ namespace Soomla.Store
 			var pack = item as VirtualCurrencyPack;
 			string id = pack != null ? pack.CurrencyItemId : itemId;
 			SoomlaStore.balances[id] = GetItemBalance(id) + (pack != null ? pack.CurrencyAmount : 1);
-			StoreEvents.OnMarketPurchase?.Invoke(item, payload, new Dictionary<string, string>());
+			StoreEvents.OnMarketPurchase?.Invoke(item, "", new Dictionary<string, string>());
 		}
 		public static int GetItemBalance(string itemId) => SoomlaStore.balances.TryGetValue(itemId, out var b) ? b : 0;
 	}

@@ -8,24 +8,18 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public static Vector3 right => new Vector3(1, 0, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-		public static Vector3 operator *(float d, Vector3 a) => a * d;
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 		// Equal when closer than 1e-5, as Unity compares.
 		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
@@ -35,11 +29,9 @@ namespace UnityEngine
 		public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Magnitude(Vector3 a) => a.magnitude;
-		public static Vector3 Normalize(Vector3 a) => a.normalized;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 		public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d)
 		{
 			Vector3 v = b - a; float m = v.magnitude;
@@ -50,12 +42,6 @@ namespace UnityEngine
 			float m = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
 			return m < 1e-15f ? 0 : (float)Math.Acos(Mathf.Clamp(Dot(a, b) / m, -1, 1)) * Mathf.Rad2Deg;
 		}
-		public static Vector3 ProjectOnPlane(Vector3 v, Vector3 n)
-		{
-			float s = n.sqrMagnitude;
-			return s < 1e-15f ? v : v - n * (Dot(v, n) / s);
-		}
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 		// Turns the direction by the angle share and interpolates the length.
 		public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
 		{
@@ -72,8 +58,6 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public override string ToString() => string.Format("({0:F1}, {1:F1})", x, y);
 	}
 
 	public struct Quaternion
@@ -98,22 +82,6 @@ namespace UnityEngine
 			float h = angle * Mathf.Deg2Rad / 2, s = (float)Math.Sin(h);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
 		}
-		// Unity order: z, then x, then y.
-		public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-		public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				Vector3 f = this * Vector3.forward, u = this * Vector3.up, r = this * Vector3.right;
-				float ex = (float)Math.Asin(Mathf.Clamp(-f.y, -1, 1)), ey, ez = 0;
-				if (Math.Abs(f.y) < 0.9999f) { ey = Mathf.Atan2(f.x, f.z); ez = Mathf.Atan2(r.y, u.y); }
-				else ey = Mathf.Atan2(-r.z, r.x);
-				return new Vector3(D(ex), D(ey), D(ez));
-			}
-			set { this = Euler(value); }
-		}
-		static float D(float rad) { float d = rad * Mathf.Rad2Deg % 360; return d < 0 ? d + 360 : d; }
 		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{
@@ -141,76 +109,32 @@ namespace UnityEngine
 			return AngleAxis(a, axis);
 		}
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
-			return d > 0.999999f ? 0 : (float)Math.Acos(Math.Min(d, 1)) * 2 * Mathf.Rad2Deg;
-		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float d = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-			if (d < 0) { d = -d; b = new Quaternion(-b.x, -b.y, -b.z, -b.w); }
-			if (d > 0.9995f) return Lerp(a, b, t);
-			float th = (float)Math.Acos(d), sa = (float)Math.Sin((1 - t) * th) / (float)Math.Sin(th), sb = (float)Math.Sin(t * th) / (float)Math.Sin(th);
-			return new Quaternion(a.x * sa + b.x * sb, a.y * sa + b.y * sb, a.z * sa + b.z * sb, a.w * sa + b.w * sb);
-		}
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			Quaternion q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
-			float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-		{
-			float a = Angle(from, to);
-			return a == 0 ? to : Slerp(from, to, maxDegrees / a);
-		}
-		public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 	}
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Infinity = float.PositiveInfinity, Epsilon = float.Epsilon;
+		public const float PI = (float)Math.PI, Deg2Rad = PI / 180, Rad2Deg = 180 / PI, Infinity = float.PositiveInfinity;
 		public static float Abs(float f) => Math.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
-		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-		public static float Clamp01(float v) => Clamp(v, 0, 1);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
-		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Sign(float f) => f >= 0 ? 1 : -1;
-		public static float Floor(float f) => (float)Math.Floor(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float MoveTowards(float a, float b, float d) => Math.Abs(b - a) <= d ? b : a + Sign(b - a) * d;
-		public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1e-44f);
 	}
 
 	public struct Color
 	{
-		public float r, g, b, a;
-		public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) { }
 		public static Color red => new Color(1, 0, 0);
 		public static Color green => new Color(0, 1, 0);
-		public static Color blue => new Color(0, 0, 1);
 		public static Color yellow => new Color(1, 0.92f, 0.016f);
-		public static Color white => new Color(1, 1, 1);
-		public static Color black => new Color(0, 0, 0);
-		public static Color clear => new Color(0, 0, 0, 0);
 	}
 
 	public struct Ray

@@ -17,7 +17,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; }
 		public Collider collider { get; }
-		public Transform transform => gameObject.transform;
 		internal Collision(GameObject g, Collider c) { gameObject = g; collider = c; }
 	}
 
@@ -66,7 +65,7 @@ namespace UnityEngine
 			var me = GetComponent<SphereCollider>();
 			float br = me != null && me.enabled ? me.r : 0, L = (v * dt).magnitude;
 			Vector3 p0 = me != null ? me.W : transform.position, dir = v.normalized;
-			var cols = Physics.All().Where(k => k != me && !Own(k) && !Physics.Ignored(gameObject.layer, k.gameObject.layer)).ToList();
+			var cols = Physics.All().Where(k => k != me && !Own(k)).ToList();
 			if (!swept) { swept = true; foreach (var k in cols) if (Over(k, p0, br)) touch.Add(k); }
 			var hits = new List<(float t, Collider k)>();
 			foreach (var k in cols)
@@ -110,13 +109,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		static readonly HashSet<int> ign = new HashSet<int>();
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-			if (ignore) ign.Add(Key(layer1, layer2)); else ign.Remove(Key(layer1, layer2));
-		}
-		static int Key(int a, int b) => Mathf.Min(a, b) * 32 + Mathf.Max(a, b);
-		internal static bool Ignored(int a, int b) => ign.Contains(Key(a, b));
 		internal static List<Collider> All() => Host.Live().SelectMany(g => g.comps).OfType<Collider>().Where(k => k.enabled).ToList();
 		static bool In(Collider k, int mask) => (mask & 1 << k.gameObject.layer) != 0;
 

@@ -26,14 +26,12 @@ namespace UnityEngine.UI
 	public class Text : MonoBehaviour
 	{
 		public string text = "";
-		public Color color = Color.black;
 	}
 
 	public class Image : MonoBehaviour
 	{
 		public Sprite sprite;
 		public float fillAmount = 1;
-		public Color color = Color.white;
 	}
 
 	public class Button : MonoBehaviour
@@ -51,7 +49,6 @@ namespace UnityEngine.EventSystems
 		public bool isPointerOverGameObject;
 		public GameObject currentSelectedGameObject { get; set; }
 		public static EventSystem current => Object.FindObjectsOfType<EventSystem>().FirstOrDefault(e => e.enabled);
-		public bool IsPointerOverGameObject() => isPointerOverGameObject;
 		public bool IsPointerOverGameObject(int pointerId) => isPointerOverGameObject;
 	}
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public int GetInstanceID() => id;
 		public static bool operator ==(Object a, Object b) => a is null || b is null ? (a is null || a.dead) && (b is null || b.dead) : ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => !(o is null) && !o.dead;
 		public override bool Equals(object o) => ReferenceEquals(this, o);
 		public override int GetHashCode() => id;
 		public override string ToString() => name + " (" + GetType().Name + ")";
@@ -60,15 +59,13 @@ namespace UnityEngine
 		public bool activeInHierarchy { get { for (var t = tr; t != null; t = t.par) if (!t.gameObject.act) return false; return true; } }
 		internal bool IsPrefab { get { for (var t = tr; t != null; t = t.par) if (t.gameObject.prefab) return true; return false; } }
 		public void SetActive(bool v) { act = v; if (v) Host.Wake(this); }
-		public bool CompareTag(string t) => tag == t;
 		public T GetComponent<T>() { foreach (var c in comps) if (c is T t) return t; return default; }
-		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		public T[] GetComponentsInChildren<T>()
 		{
 			var l = new List<T>();
 			void Walk(Transform t)
 			{
-				if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+				if (!t.gameObject.activeInHierarchy) return;
 				l.AddRange(t.gameObject.comps.OfType<T>());
 				foreach (var k in t.kids) Walk(k);
 			}
@@ -107,8 +104,6 @@ namespace UnityEngine
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public bool CompareTag(string t) => gameObject.tag == t;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		internal virtual void Fix(Dictionary<object, object> map) { }
 	}
 
@@ -124,15 +119,9 @@ namespace UnityEngine
 		{
 			var c = new Coroutine { b = this, e = routine };
 			if (Host.Step(c)) Host.cos.Add(c);
-			else c.done = true;
 			return c;
 		}
-		public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-		public void StopCoroutine(IEnumerator e) { foreach (var c in Host.cos) if (c.e == e) c.done = true; }
-		public void StopAllCoroutines() { foreach (var c in Host.cos) if (c.b == this) c.done = true; }
 		public void Invoke(string methodName, float time) => Host.invs.Add((this, methodName, Time.time + time));
-		public void CancelInvoke() => Host.invs.RemoveAll(i => i.b == this);
-		public void CancelInvoke(string methodName) => Host.invs.RemoveAll(i => i.b == this && i.m == methodName);
 		public bool IsInvoking(string methodName) => Host.invs.Any(i => i.b == this && i.m == methodName);
 		// Points references into the copied tree at the copy; arrays and lists are copied.
 		internal override void Fix(Dictionary<object, object> map)
@@ -171,25 +160,15 @@ namespace UnityEngine
 		internal Transform par;
 		internal List<Transform> kids = new List<Transform>();
 		public Vector3 localPosition { get => lp; set => lp = value; }
-		public Quaternion localRotation { get => lr; set => lr = value; }
 		public Vector3 localScale { get => ls; set => ls = value; }
 		public Vector3 position { get => par == null ? lp : par.TransformPoint(lp); set => lp = par == null ? value : par.InverseTransformPoint(value); }
 		public Quaternion rotation { get => par == null ? lr : par.rotation * lr; set => lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(up, value) * rotation; }
 		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		public Transform parent { get => par; set => SetParent(value); }
 		public Transform root { get { var t = this; while (t.par != null) t = t.par; return t; } }
-		public int childCount => kids.Count;
-		public Transform GetChild(int i) => kids[i];
 		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
-		public Transform Find(string n)
-		{
-			var t = this;
-			foreach (var s in n.Split('/')) if ((t = t?.kids.FirstOrDefault(k => k.name == s)) == null) return null;
-			return t;
-		}
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -206,16 +185,12 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(ls.x == 0 ? 0 : v.x / ls.x, ls.y == 0 ? 0 : v.y / ls.y, ls.z == 0 ? 0 : v.z / ls.z);
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public void Translate(Vector3 v) => position += rotation * v;
-		public void Rotate(Vector3 euler) => lr = lr * Quaternion.Euler(euler);
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			var q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Transform t) => LookAt(t.position);
 		public void LookAt(Vector3 p) { if (p != position) rotation = Quaternion.LookRotation(p - position); }
 	}
 
@@ -273,7 +248,7 @@ namespace UnityEngine
 			foreach (var g in all) { g.dead = true; foreach (var c in g.comps) c.dead = true; }
 			all.Clear(); pending.Clear(); dq.Clear(); invs.Clear(); cos.Clear(); ops.Clear();
 			pend = -1; inFrame = building = false;
-			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0; Time.timeScale = 1;
+			Time.time = Time.deltaTime = 0; Time.timeScale = 1;
 			Input.SetMouse(false, 0, 0); Input.SetTouches();
 			Application.platform = RuntimePlatform.WindowsEditor;
 			Application.loadedLevel = -1; Application.loadedLevelName = "";
@@ -285,7 +260,7 @@ namespace UnityEngine
 		public static void Frame(float seconds)
 		{
 			inFrame = true; frame++;
-			Time.unscaledDeltaTime = seconds; Time.deltaTime = seconds * Time.timeScale; Time.time += Time.deltaTime;
+			Time.deltaTime = seconds * Time.timeScale; Time.time += Time.deltaTime;
 			foreach (var b in Behaviours()) if (!b.started && Ok(b)) { b.started = true; Send(b, "Start"); }
 			Physics.Step();
 			foreach (var b in Behaviours()) if (b.started && Ok(b)) Send(b, "Update");
@@ -298,7 +273,7 @@ namespace UnityEngine
 			cos.RemoveAll(c => c.done || c.b.dead);
 			foreach (var c in cos.ToList())
 				if (!c.done && !c.b.dead && c.b.gameObject.activeInHierarchy && frame > c.f
-					&& (c.w is WaitForSeconds ? Time.time >= c.until : c.w is AsyncOperation a ? a.isDone : !(c.w is Coroutine d) || d.done)
+					&& (c.w is WaitForSeconds ? Time.time >= c.until : !(c.w is AsyncOperation a) || a.isDone)
 					&& !Step(c)) c.done = true;
 			foreach (var b in Behaviours()) if (b.started && Ok(b)) Send(b, "LateUpdate");
 			for (int i; (i = dq.FindIndex(d => d.t <= Time.time)) >= 0;) { var o = dq[i].o; dq.RemoveAt(i); Kill(o); }
@@ -456,11 +431,10 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
@@ -489,7 +463,7 @@ namespace UnityEngine
 		public static int height { get; set; } = 720;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended = 3, Canceled }
 
 	public struct Touch
 	{
@@ -515,10 +489,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.Error.WriteLine(message);
-		public static void LogWarning(object message) => Console.Error.WriteLine(message);
-		public static void LogError(object message) => Console.Error.WriteLine(message);
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default) { }
 	}
 
 	public static class Random
@@ -527,7 +498,6 @@ namespace UnityEngine
 		public static void InitState(int seed) { r = new System.Random(seed); }
 		public static int Range(int min, int max) => min < max ? r.Next(min, max) : min;
 		public static float Range(float min, float max) => min + (max - min) * (float)r.NextDouble();
-		public static float value => (float)r.NextDouble();
 		public static Vector3 insideUnitSphere
 		{
 			get
@@ -550,11 +520,9 @@ namespace UnityEngine
 		static string P(string path) => Path.Combine(AppContext.BaseDirectory, "Resources", path);
 		static TextAsset Read(string f) => new TextAsset(File.ReadAllText(f), Path.GetFileNameWithoutExtension(f));
 		public static Object Load(string path) => File.Exists(P(path) + ".txt") ? Read(P(path) + ".txt") : null;
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 		public static Object[] LoadAll(string path) => Directory.Exists(P(path))
 			? Directory.GetFiles(P(path), "*.txt").OrderBy(f => Path.GetFileName(f), StringComparer.Ordinal).Select(Read).ToArray<Object>()
 			: new Object[0];
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path).OfType<T>().ToArray();
 	}
 
 	public static class PlayerPrefs
@@ -564,12 +532,8 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0) => d.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => d.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetInt(string key, int value) => d[key] = value;
-		public static void SetFloat(string key, float value) => d[key] = value;
 		public static void SetString(string key, string value) => d[key] = value;
-		public static bool HasKey(string key) => d.ContainsKey(key);
-		public static void DeleteKey(string key) => d.Remove(key);
 		public static void DeleteAll() => d.Clear();
-		public static void Save() { }
 	}
 
 	public sealed class AudioClip : Object
@@ -585,25 +549,21 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, mute;
-		public float volume = 1;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; Rec(clip); }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void UnPause() { if (clip != null) isPlaying = true; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => Rec(clip);
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) => Rec(clip);
+		public bool loop;
+		public void Play() => Rec(clip);
+		public void Stop() { }
+		public void Pause() { }
+		public void UnPause() { }
+		public void PlayOneShot(AudioClip clip) => Rec(clip);
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => Rec(clip);
 		static void Rec(AudioClip c) { if (c != null) Host.PlayedClips.Add(c.name); }
 	}
 
 	public class Animator : Behaviour
 	{
 		static readonly Dictionary<int, string> names = new Dictionary<int, string>();
-		Dictionary<string, object> p = new Dictionary<string, object>();
 		float t0;
 		public bool applyRootMotion;
-		public float speed = 1;
 		// Host side: the state last played and the game time since.
 		public string StateName { get; private set; }
 		public float StateTime => Time.time - t0;
@@ -614,20 +574,12 @@ namespace UnityEngine
 			names[h] = name;
 			return h;
 		}
-		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0)
+		public void Play(int stateNameHash)
 		{
 			StateName = names.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString();
 			t0 = Time.time;
 		}
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0) => Play(StringToHash(stateName));
-		public void SetTrigger(string name) => p[name] = true;
-		public void SetBool(string name, bool value) => p[name] = value;
-		public void SetFloat(string name, float value) => p[name] = value;
-		public void SetInteger(string name, int value) => p[name] = value;
-		public bool GetBool(string name) => p.TryGetValue(name, out var v) && v is bool b && b;
-		public float GetFloat(string name) => p.TryGetValue(name, out var v) && v is float f ? f : 0;
-		public int GetInteger(string name) => p.TryGetValue(name, out var v) && v is int i ? i : 0;
-		internal override void Fix(Dictionary<object, object> map) { p = new Dictionary<string, object>(p); }
+		public void Play(string stateName) => Play(StringToHash(stateName));
 	}
 
 	public class Camera : Behaviour
@@ -637,7 +589,6 @@ namespace UnityEngine
 		float T => Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 		float A => (float)Screen.width / Screen.height;
 		public Ray ViewportPointToRay(Vector3 v) => new Ray(transform.position, transform.rotation * new Vector3((2 * v.x - 1) * T * A, (2 * v.y - 1) * T, 1));
-		public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(new Vector3(p.x / Screen.width, p.y / Screen.height));
 		public Vector3 WorldToScreenPoint(Vector3 w)
 		{
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
@@ -645,7 +596,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum NavMeshPathStatus { PathComplete, PathInvalid = 2 }
 
 	public sealed class NavMeshPath
 	{
