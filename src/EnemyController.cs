@@ -125,6 +125,7 @@ public class EnemyController : MonoBehaviour {
 					}
 					else
 					{
+						timeToFire=UnityEngine.Random.Range(2f,4f);
 						scriptSteerPathFollowCompac.enabled=false;
 						int _rand2=UnityEngine.Random.Range(0,100);
 						if(_rand2<70)

@@ -53,12 +53,13 @@ public class EnemyTests {
 		}
 		Assert.Equal(3, GameController.ListEnemyAttackPos.Values.SelectMany(r => r).Count(p => p.CompareTag("AttackPosBusy")));
 		Assert.Subset(seen, new HashSet<string> { "1 Rifle_SprintLoop", "2 CoverLo_Idle2CoverR", "2 Rifle_Idle2Crouch_Stop", "4 Rifle_ShootLoop_Additive", "4 Rifle_Grenade_Throw_Single" });
-		// A rifle hit takes level_002's enemy_damage, a grenade 1000.
-		Assert.Contains(15, hurts);
+		// A grenade takes 1000.
 		Assert.Contains(1000, hurts);
 		Assert.Equal(140, e[0].HP);
 		Assert.Equal(100, e[1].HP);
-		// Crouch fire comes later.
+		// A rifle hit takes level_002's enemy_damage; crouch fire comes later.
+		hp = player.HP;
+		Survive(() => { bool hit = hp - player.HP == 15; hp = player.HP; return hit; });
 		Survive(() => e.Any(x => x.Status == 3));
 		Assert.Contains(e, x => x.Status == 3 && x.GetComponent<Animator>().StateName == "Rifle_Crouch_Burst");
 	}
@@ -183,5 +184,24 @@ public class EnemyTests {
 		Assert.True(boss == null);
 		Assert.Equal(1, Time.timeScale);
 		Assert.DoesNotContain("Menu", Play.Screen());
+	}
+
+	[Fact]
+	public void EnemiesFireAWhileAtEachStopBeforeTheyDuck () {
+		Begin(2);
+		// When each enemy last came to a stop firing (Status 1 to 3 or 4).
+		Dictionary<EnemyController, float> stop = new Dictionary<EnemyController, float>();
+		Dictionary<EnemyController, int> was = new Dictionary<EnemyController, int>();
+		int stops = 0;
+		Survive(() => {
+			foreach (EnemyController x in Object.FindObjectsOfType<EnemyController>()) {
+				was.TryGetValue(x, out int before);
+				if (before == 1 && (x.Status == 3 || x.Status == 4)) { stop[x] = Time.time; stops++; }
+				// Down behind cover no sooner than the 2 s of fire a stop gives.
+				if (x.Status == 2 && stop.ContainsKey(x)) { Assert.True(Time.time - stop[x] > 1.9f); stop.Remove(x); }
+				was[x] = x.Status;
+			}
+			return stops >= 8;
+		});
 	}
 }
