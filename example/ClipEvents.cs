@@ -6,7 +6,7 @@ public class ClipEvents : MonoBehaviour {
 	Animator ani;
 	string state;
 	float lastTime;
-	float nextEvent;
+	int events;
 
 	void Start () {
 		enemy = GetComponent<EnemyController>();
@@ -18,19 +18,19 @@ public class ClipEvents : MonoBehaviour {
 		// A new play of a state starts its clip over.
 		if (ani.StateName != state || t < lastTime) {
 			state = ani.StateName;
-			nextEvent = 0.5f;
+			events = 0;
 		}
 		lastTime = t;
-		if (t < nextEvent) return;
 		if (state == "Rifle_Crouch2Idle_To_Throw" || state == "Rifle_Grenade_Throw_Single") {
 			// The grenade comes to hand at 0.5 s and leaves it at 1 s.
-			if (nextEvent == 0.5f) enemy.InitGrenade();
-			else if (nextEvent == 1f) enemy.ThrowGrenadeToTarget();
-			nextEvent += 0.5f;
-		} else if (enemy.Status == 3 || enemy.Status == 4) {
-			// A firing clip shoots every 0.5 s.
+			if (events == 0 && t >= 0.5f) enemy.InitGrenade();
+			else if (events == 1 && t >= 1f) enemy.ThrowGrenadeToTarget();
+			else return;
+			events++;
+		} else if ((enemy.Status == 3 || enemy.Status == 4) && t >= 0.2f * (events + 1)) {
+			// A firing clip shoots every 0.2 s.
 			enemy.Fire();
-			nextEvent += 0.5f;
+			events++;
 		}
 	}
 }
