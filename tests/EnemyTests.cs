@@ -26,6 +26,17 @@ public class EnemyTests {
 		return Time.time;
 	}
 
+	// Aims from cover at the target and fires one burst.
+	static void ShootOnce (Transform target) {
+		Play.Click("BtnFire");
+		Play.Wait(0.2f);
+		Assert.True(Mission.AimAt(target.position));
+		Play.Hold();
+		Play.Wait(1 / 30f);
+		Play.Release();
+		Play.Wait(0.2f);
+	}
+
 	[Fact]
 	public void EnemiesFightFromAttackPositionsAndANurseHealsThoseNearIt () {
 		Begin(2);
@@ -115,13 +126,7 @@ public class EnemyTests {
 		EnemyController[] e = Object.FindObjectsOfType<EnemyController>();
 		bool[] near = e.Select(x => Vector3.Distance(x.transform.position, barrel.position) < 4).ToArray();
 		Assert.Equal(2, near.Count(n => n));
-		Play.Click("BtnFire");
-		Play.Wait(0.2f);
-		Assert.True(Mission.AimAt(barrel.position));
-		Play.Hold();
-		Play.Wait(1 / 30f);
-		Play.Release();
-		Play.Wait(0.2f);
+		ShootOnce(barrel);
 		Assert.True(barrel == null);
 		Assert.Equal(near, e.Select(x => x.Status == 100));
 	}
@@ -134,13 +139,7 @@ public class EnemyTests {
 		// Its way to the first target passes beside the barrel.
 		Transform barrel = GameObject.Find("Barrel").transform;
 		Survive(() => Vector3.Distance(bomber.transform.position, barrel.position) < 3);
-		Play.Click("BtnFire");
-		Play.Wait(0.2f);
-		Assert.True(Mission.AimAt(barrel.position));
-		Play.Hold();
-		Play.Wait(1 / 30f);
-		Play.Release();
-		Play.Wait(0.2f);
+		ShootOnce(barrel);
 		Assert.Equal("flying_back_death", bomber.GetComponent<Animator>().StateName);
 		Assert.Equal(0, bomber.scriptEnemyInfo.hpBar.localScale.x);
 	}
