@@ -66,6 +66,9 @@ public class StartTests {
 		before = cam.forward;
 		Play.Touch(-1000, 0);
 		Assert.True(cam.forward.x < before.x - 0.1f);
+		before = cam.forward;
+		Play.Touch(0, 1250);
+		Assert.True(Vector3.Angle(cam.forward, before) > 5);
 
 		// Drags the reticle onto an enemy at its attack position.
 		InputController input = Object.FindObjectOfType<InputController>();
