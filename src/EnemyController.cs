@@ -936,6 +936,9 @@ public class EnemyController : MonoBehaviour {
 
 	public void CallGameOver()
 	{
-		scriptGameController.ShowGameOver();
+		if(status!=100)
+		{
+			scriptGameController.ShowGameOver();
+		}
 	}
 }

@@ -162,12 +162,14 @@ public class EnemyTests {
 	}
 
 	[Fact]
-	public void BossKilledTwiceBeforeItsEscapeDiesOnceAndGivesNoGameOver () {
+	public void BossKilledTwiceLateInItsEscapeDiesOnceAndGivesNoGameOver () {
 		Begin(2);
 		EnemyController boss = null;
-		float came = Survive(() => (boss = Object.FindObjectsOfType<EnemyController>().FirstOrDefault(x => x.isBoss)) != null);
-		// Just before its earliest escape, so it is still there, dead, when the escape falls due.
-		Survive(() => Time.time > came + 19.9f);
+		Survive(() => (boss = Object.FindObjectsOfType<EnemyController>().FirstOrDefault(x => x.isBoss)) != null);
+		Vector3 start = GameObject.Find("Start0").transform.position;
+		float fled = Survive(() => boss.GetComponent<SteerPathFollowCompac>().Path?.Last() == start);
+		// Late in its escape, so it is still there, dead, when the escape's game over falls due.
+		Survive(() => Time.time > fled + 2.6f);
 		// Killed by calls, as 500 HP is a long shoot: a head shot, then a shot, a blast and a nurse's heal.
 		boss.HeadShot(500);
 		string death = boss.GetComponent<Animator>().StateName;
@@ -175,7 +177,7 @@ public class EnemyTests {
 		boss.HeadShot(40);
 		boss.DieExplosion(Vector3.zero);
 		boss.RestoreHP();
-		Survive(() => Time.time > came + 31);
+		Survive(() => Time.time > fled + 6);
 		Assert.Equal(1, Object.FindObjectOfType<GameController>().HeadShotNumber);
 		Assert.Single(Host.PlayedClips, "Death");
 		Assert.Equal(death, boss.GetComponent<Animator>().StateName);
