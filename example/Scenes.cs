@@ -102,7 +102,7 @@ public static class Scenes {
 		loading.imageProgressBar = Ui("ProgressBar", canvas).gameObject.AddComponent<Image>();
 	}
 
-	static void BuildMap () {
+	public static void BuildMap () {
 		AudioClip explosion = new AudioClip("Explosion");
 		Transform boom = Fx("Explosion");
 

@@ -412,6 +412,17 @@ public class EnemyController : MonoBehaviour {
 				}
 			}
 		}
+		else if(status==0)
+		{
+			// No attack position was free at spawn, or no path reached it: try again every 3
+			// seconds.
+			totalTimeAttack-=Time.deltaTime;
+			if(totalTimeAttack<=0)
+			{
+				totalTimeAttack=3;
+				SelectOneAttackPos();
+			}
+		}
 	}
 
 	void LateUpdate()
@@ -421,7 +432,7 @@ public class EnemyController : MonoBehaviour {
 			// Y is taken from the enemy so it turns only about the vertical axis toward the camera
 			// while firing; runs in LateUpdate to override animator rotation.
 			Vector3 _lookDirVector=new Vector3(Camera.main.transform.position.x, transform.position.y, Camera.main.transform.position.z)-transform.position;
-			transform.forward=Vector3.SlerpUnclamped(transform.forward,_lookDirVector,15*Time.deltaTime);
+			transform.forward=Vector3.Slerp(transform.forward,_lookDirVector,15*Time.deltaTime);
 		}
 	}
 	#endregion

@@ -28,8 +28,8 @@ public class EnemyGrenadeController : MonoBehaviour {
 	void Start () {
         isShowAlertEffect = false;
         aud = GetComponent<AudioSource>();
-        // Fallback explosion after 4 seconds, so Explosion can run twice if the alert timer also
-        // fires.
+        // Fallback explosion after 4 seconds, for a grenade that never falls below the alert
+        // height.
         Invoke("Explosion",4f);
 	}
 	
@@ -50,6 +50,8 @@ public class EnemyGrenadeController : MonoBehaviour {
 
     public void Explosion()
     {
+        // The first explosion cancels the other one still pending, so the blast hurts once.
+        CancelInvoke("Explosion");
         if (alertEffect != null)
         {
             Destroy(alertEffect.gameObject);

@@ -135,10 +135,10 @@ public class GameController : MonoBehaviour {
 
 		//bomber
 		listBomberTarget = new List<Transform>();
-		Transform ListBomberPos = GameObject.FindGameObjectWithTag("ListBomberPos").transform;
-		startPosBomber = GameObject.FindGameObjectWithTag("BomberStartPos").transform;
+		GameObject ListBomberPos = GameObject.FindGameObjectWithTag("ListBomberPos");
 		if(ListBomberPos != null){
-			foreach (Transform t in ListBomberPos){
+			startPosBomber = GameObject.FindGameObjectWithTag("BomberStartPos").transform;
+			foreach (Transform t in ListBomberPos.transform){
 				listBomberTarget.Add(t);
 			}
 		}

@@ -76,6 +76,8 @@ public class InputController : MonoBehaviour
 		isFocusToFire = false;
 		isReturnToCover = false;
 		targetState = 0;
+		finger1ForCamera = -1;
+		finger2ForCamera = -1;
 	}
 
 
@@ -244,18 +246,16 @@ public class InputController : MonoBehaviour
 				// (±0.45) and rotation.x (±0.2) are quaternion components, not degrees.
 				if(finger1ForCamera>-1 && finger2ForCamera == -1)
 				{
-					// GetTouch takes an index into the touch list while this passes a fingerId, so
-					// the two must line up.
-					Touch t = Input.GetTouch(finger1ForCamera);
+					// The finger is found by its fingerId, as its index in the touch list changes
+					// when another finger lifts.
+					Touch t = System.Array.Find(Input.touches, touch => touch.fingerId == finger1ForCamera);
 					if(t.phase == TouchPhase.Moved)
 					{
 						if(attackMode == 0){
 							if((t.deltaPosition.x > 0 && MainCamera.rotation.y < 0.45 ) ||(t.deltaPosition.x < 0 && MainCamera.rotation.y > -0.45)){
 								rotateByX =  (t.deltaPosition.x) * GameMaster.GetSensitivityTouch() * 0.008f;
 							}
-							// This vertical check reads the mouse axis rather than the touch
-							// delta, unlike the aiming branch below.
-							if((Input.GetAxis("Mouse Y") < 0 && MainCamera.rotation.x < 0.2f )||(Input.GetAxis("Mouse Y") > 0 && MainCamera.rotation.x > -0.2f)){
+							if((t.deltaPosition.y < 0 && MainCamera.rotation.x < 0.2f )||(t.deltaPosition.y > 0 && MainCamera.rotation.x > -0.2f)){
 								rotateByY = - (t.deltaPosition.y) * GameMaster.GetSensitivityTouch() * 0.008f;
 							}
 						}else{
@@ -277,7 +277,7 @@ public class InputController : MonoBehaviour
 
 				if(finger2ForCamera>-1)
 				{
-					Touch t = Input.GetTouch(finger2ForCamera);
+					Touch t = System.Array.Find(Input.touches, touch => touch.fingerId == finger2ForCamera);
 					if(t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 					{
 						finger2ForCamera = -1;

@@ -35,15 +35,15 @@ public class LoadingIngame : MonoBehaviour
 	void Update () 
 	{
 		
-		// The shown percentage comes from a timer rising 0.5 per second, so it always takes about
-		// 2 s to reach 100%.
+		// The shown percentage follows a timer rising 0.5 per second, held back by the real load
+		// progress, so it takes at least 2 s to reach 100%.
 		smoothLoading +=0.5f* Time.deltaTime;
 		if(asynLoadLevel != null)
 		{
 			realLoading = asynLoadLevel.progress;
 		}
 		  
-		loadingComplete = Mathf.Min(smoothLoading , smoothLoading);
+		loadingComplete = Mathf.Min(smoothLoading , realLoading);
 		
 		if(loadingComplete > 1 )
 		{
@@ -74,7 +74,7 @@ public class LoadingIngame : MonoBehaviour
 		asynLoadLevel.allowSceneActivation = true;
 		
 		
-		yield return asynLoadLevel.isDone;
+		yield return asynLoadLevel;
 		
 		yield return realLoading = 1;
 		

@@ -42,9 +42,10 @@ namespace UnityEngine
 			float m = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
 			return m < 1e-15f ? 0 : (float)Math.Acos(Mathf.Clamp(Dot(a, b) / m, -1, 1)) * Mathf.Rad2Deg;
 		}
-		// Turns the direction by the angle share and interpolates the length.
-		public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
+		// Turns the direction by the angle share, t clamped to 0..1, and interpolates the length.
+		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
 		{
+			t = Mathf.Clamp(t, 0, 1);
 			float ma = a.magnitude, mb = b.magnitude;
 			if (ma < 1e-5f || mb < 1e-5f) return a + (b - a) * t;
 			Vector3 axis = Cross(a, b);

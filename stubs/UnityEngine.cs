@@ -123,6 +123,7 @@ namespace UnityEngine
 		}
 		public void Invoke(string methodName, float time) => Host.invs.Add((this, methodName, Time.time + time));
 		public bool IsInvoking(string methodName) => Host.invs.Any(i => i.b == this && i.m == methodName);
+		public void CancelInvoke(string methodName) => Host.invs.RemoveAll(i => i.b == this && i.m == methodName);
 		// Points references into the copied tree at the copy; arrays and lists are copied.
 		internal override void Fix(Dictionary<object, object> map)
 		{
@@ -480,15 +481,9 @@ namespace UnityEngine
 		public static void SetMouse(bool button0Held, float axisX, float axisY) { m0 = button0Held; mx = axisX; my = axisY; }
 		public static void SetTouches(params Touch[] touches) { ts = touches; }
 		public static bool GetMouseButton(int button) => button == 0 && m0;
-		// As on a phone, the mouse axes follow a moving finger (the engine simulates the mouse from touches).
-		public static float GetAxis(string axisName)
-		{
-			Vector2 d = ts.Length > 0 && ts[0].phase == TouchPhase.Moved ? ts[0].deltaPosition : new Vector2(mx, my);
-			return axisName == "Mouse X" ? d.x : axisName == "Mouse Y" ? d.y : 0;
-		}
+		public static float GetAxis(string axisName) => axisName == "Mouse X" ? mx : axisName == "Mouse Y" ? my : 0;
 		public static int touchCount => ts.Length;
 		public static Touch[] touches => (Touch[])ts.Clone();
-		public static Touch GetTouch(int index) => ts[index];
 	}
 
 	public static class Debug

@@ -76,6 +76,20 @@ public class EnemyTests {
 	}
 
 	[Fact]
+	public void AnEnemyFindingEveryAttackPositionHeldAtItsStartGoesOnceOneIsFree () {
+		Begin(1);
+		// Held, as other enemies would hold them, when the first enemy looks for one.
+		Transform[] positions = GameController.ListEnemyAttackPos.Values.SelectMany(r => r).ToArray();
+		foreach (Transform p in positions) p.tag = "AttackPosBusy";
+		Play.Wait(0.5f);
+		EnemyController enemy = Object.FindObjectOfType<EnemyController>();
+		Assert.Equal(0, enemy.Status);
+		foreach (Transform p in positions) p.tag = "Untagged";
+		Play.Wait(3);
+		Assert.NotEqual(0, enemy.Status);
+	}
+
+	[Fact]
 	public void BombersRunToTheirTargetsAndExplodeThereUnlessShotDown () {
 		float t0 = Begin(1);
 		PlayerController player = Object.FindObjectOfType<PlayerController>();

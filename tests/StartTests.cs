@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The engine stand-in is static, so tests run one at a time.
@@ -34,6 +35,22 @@ public class StartTests {
 	}
 
 	[Fact]
+	public void AMapWithNoBomberPositionsIsSetUpWithNoBoss () {
+		PlayerPrefs.DeleteAll();
+		Mission.Choose(1);
+		// Map1 with nothing tagged for bombers; level_001 has no boss.
+		Host.RegisterScene(3, "Map1", () => {
+			Scenes.BuildMap();
+			GameObject.Find("ListBomberPos").tag = "Untagged";
+			GameObject.Find("BomberStartPos").tag = "Untagged";
+		});
+		Play.Wait(3);
+		Assert.Equal("Map1", Application.loadedLevelName);
+		Assert.NotEmpty(Object.FindObjectsOfType<EnemyController>());
+		Assert.DoesNotContain(Object.FindObjectsOfType<EnemyController>(), e => e.isBoss);
+	}
+
+	[Fact]
 	public void LoadingScreenShowsItsProgressThenTheMap () {
 		PlayerPrefs.DeleteAll();
 		Mission.Choose(1);
@@ -44,7 +61,8 @@ public class StartTests {
 			shown.Add(int.Parse(GameObject.Find("TextLoading").GetComponent<Text>().text.Split(' ', '%')[1]));
 			Play.Wait(1 / 30f);
 		}
-		Assert.InRange(shown[0], 1, 5);
+		// Nothing shows before the map begins to load.
+		Assert.Equal(0, shown[0]);
 		Assert.Equal(shown.OrderBy(p => p), shown);
 		Assert.Equal(100, shown.Last());
 		Assert.Equal("Map1", Application.loadedLevelName);
@@ -70,6 +88,23 @@ public class StartTests {
 		Play.Touch(0, 1250);
 		Assert.True(Vector3.Angle(cam.forward, before) > 5);
 
+		// A finger rests on a button, a second turns the camera and a third comes: the second is
+		// followed by its fingerId as the others lift, and turns the camera again once it is alone.
+		Application.platform = RuntimePlatform.Android;
+		Touches();
+		EventSystem.current.isPointerOverGameObject = true;
+		Touches(Finger(0, TouchPhase.Began));
+		EventSystem.current.isPointerOverGameObject = false;
+		Touches(Finger(0, TouchPhase.Moved), Finger(1, TouchPhase.Began));
+		Touches(Finger(0, TouchPhase.Moved), Finger(1, TouchPhase.Moved), Finger(2, TouchPhase.Began));
+		Touches(Finger(0, TouchPhase.Ended), Finger(1, TouchPhase.Moved), Finger(2, TouchPhase.Moved));
+		Touches(Finger(1, TouchPhase.Moved), Finger(2, TouchPhase.Ended));
+		before = cam.forward;
+		Touches(Finger(1, TouchPhase.Moved, 1000));
+		Assert.True(cam.forward.x > before.x + 0.1f);
+		Touches();
+		Application.platform = RuntimePlatform.WindowsEditor;
+
 		// Drags the reticle onto an enemy at its attack position.
 		InputController input = Object.FindObjectOfType<InputController>();
 		EnemyController enemy = Object.FindObjectsOfType<EnemyController>().First(e => e.Status >= 2 && e.Status <= 4);
@@ -79,6 +114,15 @@ public class StartTests {
 		Assert.Same(input.textTargetFocusRed, input.targetPoint.sprite);
 		Assert.True(enemy.scriptEnemyInfo.gameObject.activeSelf);
 		Assert.Contains("Reticle: TargetFocusRed\n", Play.Screen());
+	}
+
+	static Touch Finger (int fingerId, TouchPhase phase, float dx = 0) {
+		return new Touch { fingerId = fingerId, phase = phase, deltaPosition = new Vector2(dx, 0) };
+	}
+
+	static void Touches (params Touch[] touches) {
+		Input.SetTouches(touches);
+		Host.Frame(1 / 30f);
 	}
 
 	[Fact]
