@@ -13,14 +13,14 @@ public class LoadingIngame : MonoBehaviour
 	private AsyncOperation asynLoadLevel;
 
 	
-	bool isHomeLoaded;
+	bool isMapLoaded;
 	
 	float realLoading;
 	float loadingComplete;
 	float smoothLoading;
 	
 	
-	private bool setTabToCountinousActive ;
+	private bool isSwitchSceneInvoked ;
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
@@ -28,7 +28,7 @@ public class LoadingIngame : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		StartCoroutine(IELoadHomeScene());
+		StartCoroutine(IELoadMapScene());
 	}
 	
 	// Update is called once per frame
@@ -54,17 +54,17 @@ public class LoadingIngame : MonoBehaviour
 		imageProgressBar.fillAmount = loadingComplete;
 		
 		
-		if(loadingComplete >= 1 && setTabToCountinousActive == false)
+		if(loadingComplete >= 1 && isSwitchSceneInvoked == false)
 		{
-			setTabToCountinousActive = true;
-			// setTabToCountinousActive makes sure SwitchScene is only scheduled once.
+			isSwitchSceneInvoked = true;
+			// isSwitchSceneInvoked makes sure SwitchScene is only scheduled once.
 			Invoke("SwitchScene", 0.1F);
-			isHomeLoaded = true;
+			isMapLoaded = true;
 		}
 	}
 	
 	
-	IEnumerator IELoadHomeScene()
+	IEnumerator IELoadMapScene()
 	{
 		LevelInfo levelToLoad = new LevelInfo(GameMaster.MissionLevel);
 		yield return new WaitForSeconds(0.4f);
@@ -78,7 +78,7 @@ public class LoadingIngame : MonoBehaviour
 		
 		yield return realLoading = 1;
 		
-		yield return isHomeLoaded = true;
+		yield return isMapLoaded = true;
 		
 	}
 	
