@@ -30,7 +30,7 @@ public class GameController : MonoBehaviour {
 	public Text txtCurrBulletNum;
 	public Image barPlayerHP;
 	public AudioClip soundFireEffect;
-	private float isPlayerSound;
+	private float timeToPlayEnemyBulletSound;
 
 	public Text txtNumberItemGrenade;
 	public Text txtNumberItemRestoreHP;
@@ -202,8 +202,8 @@ public class GameController : MonoBehaviour {
 			StartCoroutine(InitEnemy());
 		}
 		
-		if(isPlayerSound > 0f){
-			isPlayerSound -= Time.deltaTime;
+		if(timeToPlayEnemyBulletSound > 0f){
+			timeToPlayEnemyBulletSound -= Time.deltaTime;
 		}
 
 		//bomber
@@ -263,9 +263,9 @@ public class GameController : MonoBehaviour {
 				indexOfEnemyPrefab = 0;
 			}
 			
-			Transform enemyPrefabRand = EnemyPrefabs[indexOfEnemyPrefab];
+			Transform enemyPrefab = EnemyPrefabs[indexOfEnemyPrefab];
 			Transform enemyPosRand = ListEnemyStartPos[Random.Range(0, ListEnemyStartPos.Count)];
-			Transform enemy = Instantiate(enemyPrefabRand, enemyPosRand.position, enemyPosRand.rotation) as Transform;
+			Transform enemy = Instantiate(enemyPrefab, enemyPosRand.position, enemyPosRand.rotation) as Transform;
 			ListEnemyOnMap.Add(enemy);
 			enemy.GetComponent<EnemyController>().InitHPByLevel(currentLevelInfo.EnemyHp);
 			enemy.GetComponent<EnemyController>().SetPlayer(PlayerInGame);
@@ -327,9 +327,9 @@ public class GameController : MonoBehaviour {
 	public static void PlayEnemyBulletSound(Vector3 pos){
 		// Enemy fire sound plays at most once every 0.2 seconds, whatever the number of enemies
 		// firing. The timer is counted down in Update.
-		if(staticScript.isPlayerSound <= 0f){
+		if(staticScript.timeToPlayEnemyBulletSound <= 0f){
 			AudioSource.PlayClipAtPoint(staticScript.soundFireEffect, pos);
-			staticScript.isPlayerSound = 0.2f;
+			staticScript.timeToPlayEnemyBulletSound = 0.2f;
 		}
 	}
 
@@ -425,7 +425,7 @@ public class GameController : MonoBehaviour {
 					// HP left as a whole percent, for example 37 of 50 HP gives FloorToInt(74.0) =
 					// 74. It must be strictly greater than TargetHP, so exactly matching the
 					// target earns no star.
-					if(Mathf.FloorToInt(100f * ((float)scriptPlayerController.HP / (float)scriptPlayerController.MaxHP)) > currentLevelInfo.TargetHP){
+					if(Mathf.FloorToInt(100f * ((float)scriptPlayerController.HP / scriptPlayerController.MaxHP)) > currentLevelInfo.TargetHP){
 						scoreStar3.gameObject.SetActive(true);
 						scoreStarIcon3.gameObject.SetActive(true);
 						scoreDesc3.text = "Save " + currentLevelInfo.TargetHP.ToString() + "% HP";
@@ -456,7 +456,7 @@ public class GameController : MonoBehaviour {
 					// When the headshot goal fails but the HP goal is met, star 2 shows the HP
 					// goal and star 3 shows the failed headshot goal, so earned stars always fill
 					// from the left.
-					if(Mathf.FloorToInt(100f * ((float)scriptPlayerController.HP / (float)scriptPlayerController.MaxHP)) > currentLevelInfo.TargetHP){
+					if(Mathf.FloorToInt(100f * ((float)scriptPlayerController.HP / scriptPlayerController.MaxHP)) > currentLevelInfo.TargetHP){
 						scoreStar2.gameObject.SetActive(true);
 						scoreStarIcon2.gameObject.SetActive(true);
 						scoreDesc2.text = "Save " + currentLevelInfo.TargetHP.ToString() + "% HP";
@@ -491,7 +491,7 @@ public class GameController : MonoBehaviour {
 			//target ko co head shot
 			if(currentLevelInfo.TargetHP > 0){
 				//target co hp
-				if(Mathf.FloorToInt(100f * ((float)scriptPlayerController.HP / (float)scriptPlayerController.MaxHP)) > currentLevelInfo.TargetHP){
+				if(Mathf.FloorToInt(100f * ((float)scriptPlayerController.HP / scriptPlayerController.MaxHP)) > currentLevelInfo.TargetHP){
 					scoreStar2.gameObject.SetActive(true);
 					scoreStarIcon2.gameObject.SetActive(true);
 					scoreDesc2.text = "Unuse " + currentLevelInfo.TargetHP.ToString() + "% HP";
@@ -528,7 +528,7 @@ public class GameController : MonoBehaviour {
 			// Moves the user to the first level of the next hundred block, for example UserLevel
 			// 205 gives (2 + 1) * 100 + 1 = 301. The integer division already drops the remainder,
 			// so FloorToInt changes nothing.
-			GameMaster.UserLevel = ( Mathf.FloorToInt((float)(GameMaster.UserLevel / 100)) + 1 ) * 100 + 1;
+			GameMaster.UserLevel = ( Mathf.FloorToInt(GameMaster.UserLevel / 100) + 1 ) * 100 + 1;
 			EncryptedPlayerPrefs.SetInt("level_cleared_" + string.Format("{0:000}", GameMaster.MissionLevel), starNumber);
 			if(GameMaster.CurrMapId < 3){
 				GameMaster.CurrMapId ++;
