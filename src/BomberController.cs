@@ -50,7 +50,7 @@ public class BomberController : MonoBehaviour {
 			hp=0;
 			Die();
 		}
-		scriptEnemyInfo.UpdateHPBar(((float)hp/(float)maxHP));
+		scriptEnemyInfo.UpdateHPBar(((float)hp/maxHP));
 	}
 
 	public void ShowEnemyInfo()

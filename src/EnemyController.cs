@@ -216,27 +216,27 @@ public class EnemyController : MonoBehaviour {
 				{
 					// Probe 0.6 and 1 unit to the side: a hit means the side is still blocked and
 					// leaning out that way would aim into the obstacle, so that choice is skipped.
-					bool _geo=false;
-					bool _geo2=false;
+					bool _isSideBlocked=false;
+					bool _isFarSideBlocked=false;
 					if(Physics.Raycast(transform.position+new Vector3(0.6f,0,0), -Vector3.forward, out _hit, 1.5f, layerMaskForObstacle))
 					{
-						_geo=true;
+						_isSideBlocked=true;
 					}
 					if(Physics.Raycast(transform.position+new Vector3(1f,0,0), -Vector3.forward, out _hit, 1.5f, layerMaskForObstacle))
 					{
-						_geo2=true;
+						_isFarSideBlocked=true;
 					}
 					int _rand=UnityEngine.Random.Range(0,100);
 					// About 33% lean and aim sideways, 43% step out to the side, and the rest rise
 					// and aim over the top; blocked options fall through to the later branches.
-					if(_rand<33 && !_geo)
+					if(_rand<33 && !_isSideBlocked)
 					{
 						ani.Play(Animator.StringToHash("CoverLo_CoverL2AimL"));
 						isFreeAttackPos=false;
 						status=4;
 						timeToFire=UnityEngine.Random.Range(2f,3f);
 					}
-					else if(_rand<76 && !_geo2)
+					else if(_rand<76 && !_isFarSideBlocked)
 					{
 						ani.Play(Animator.StringToHash("CoverLo_CoverL2Idle_Left"));
 						isFreeAttackPos=true;
@@ -253,25 +253,25 @@ public class EnemyController : MonoBehaviour {
 				}
 				else if(coverState==2)
 				{
-					bool _geo=false;
-					bool _geo2=false;
+					bool _isSideBlocked=false;
+					bool _isFarSideBlocked=false;
 					if(Physics.Raycast(transform.position+new Vector3(-0.6f,0,0), -Vector3.forward, out _hit, 1.5f, layerMaskForObstacle))
 					{
-						_geo=true;
+						_isSideBlocked=true;
 					}
 					if(Physics.Raycast(transform.position+new Vector3(-1f,0,0), -Vector3.forward, out _hit, 1.5f, layerMaskForObstacle))
 					{
-						_geo2=true;
+						_isFarSideBlocked=true;
 					}
 					int _rand=UnityEngine.Random.Range(0,100);
-					if(_rand<33 && !_geo)
+					if(_rand<33 && !_isSideBlocked)
 					{
 						ani.Play(Animator.StringToHash("CoverLo_CoverR2AimR"));
 						isFreeAttackPos=false;
 						status=4;
 						timeToFire=UnityEngine.Random.Range(2f,3f);
 					}
-					else if(_rand<76 && !_geo2)
+					else if(_rand<76 && !_isFarSideBlocked)
 					{
 						ani.Play(Animator.StringToHash("CoverLo_CoverR2Idle_Right"));
 						isFreeAttackPos=true;
@@ -482,7 +482,7 @@ public class EnemyController : MonoBehaviour {
 			hp=0;
 			DieHeadShot();
 		}
-		scriptEnemyInfo.UpdateHPBar(((float)hp/(float)maxHP));
+		scriptEnemyInfo.UpdateHPBar(((float)hp/maxHP));
 	}
 
 
@@ -494,7 +494,7 @@ public class EnemyController : MonoBehaviour {
 			hp=0;
 			Die();
 		}
-		scriptEnemyInfo.UpdateHPBar(((float)hp/(float)maxHP));
+		scriptEnemyInfo.UpdateHPBar(((float)hp/maxHP));
 	}
 
 	public void ShowEnemyInfo()
@@ -639,7 +639,7 @@ public class EnemyController : MonoBehaviour {
 			return;
 		}
 		hp=0;
-		scriptEnemyInfo.UpdateHPBar(((float)hp/(float)maxHP));
+		scriptEnemyInfo.UpdateHPBar(((float)hp/maxHP));
 		status=100;
 		HideEnemyInfo();
 		isShowEnemyInfo=true;
@@ -681,8 +681,7 @@ public class EnemyController : MonoBehaviour {
 	public void GotoTarget(Vector3 target)
 	{
 			path = new NavMeshPath();
-			bool result = false;
-			result = NavMesh.CalculatePath(transform.position,target, NavMesh.AllAreas, path);
+			bool result = NavMesh.CalculatePath(transform.position,target, NavMesh.AllAreas, path);
 			// Only complete paths with at least one segment are followed; otherwise status and
 			// animation stay unchanged.
 			if (result && path.corners.Length > 1 && path.status == NavMeshPathStatus.PathComplete) {
@@ -875,7 +874,7 @@ public class EnemyController : MonoBehaviour {
 		Debug.DrawRay(_startPosTemp, _rotationAxis, Color.green);
 		
 		// AngleAxis takes degrees, so the radian angle is converted here.
-		Vector3 _launchDir = Quaternion.AngleAxis(_radAngle*180f/3.1415927f, _rotationAxis) * _trgDirection;
+		Vector3 _launchDir = Quaternion.AngleAxis(_radAngle*180f/Mathf.PI, _rotationAxis) * _trgDirection;
 		Debug.DrawRay(_startPosTemp+Vector3.up*_y0, _launchDir, Color.yellow);
 
 		itemGrenade.SetParent(null);
@@ -935,7 +934,7 @@ public class EnemyController : MonoBehaviour {
 		}
 		// Health is restored in full after the 3 second delay, not gradually.
 		hp=maxHP;
-		scriptEnemyInfo.UpdateHPBar(((float)hp/(float)maxHP));
+		scriptEnemyInfo.UpdateHPBar(((float)hp/maxHP));
 	}
 	#endregion
 	public void Escape(Vector3 pos)

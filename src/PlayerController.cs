@@ -173,7 +173,7 @@ public class PlayerController : MonoBehaviour {
 	public void Defense(int damage){
 		if(status == PlayerStatus.Die || status == PlayerStatus.Victory) return;
 		HP = Mathf.Max(HP - damage, 0);
-		scriptGameController.UpdatePlayerHPBar((float)HP / (float)MaxHP);
+		scriptGameController.UpdatePlayerHPBar((float)HP / MaxHP);
 		if(HP == 0){
 			isHoldFire = false;
 			SetStatus(PlayerStatus.Die);
