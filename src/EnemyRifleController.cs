@@ -38,28 +38,28 @@ public class EnemyRifleController : MonoBehaviour {
         {
             // Hit test aims 3 units toward the player then jitters by up to one unit, so damage
             // depends on this ray, not on the visible bullet.
-            Vector3 Pos_desire = (BulletPos.position + (scriptPlayerController.gameObject.transform.position - BulletPos.position).normalized * 3f);
-            Vector3 PosDes = Pos_desire + Random.insideUnitSphere;
+            Vector3 hitAimPos = (BulletPos.position + (scriptPlayerController.gameObject.transform.position - BulletPos.position).normalized * 3f);
+            Vector3 hitTargetPos = hitAimPos + Random.insideUnitSphere;
 
             
             Vector3 target = Player.position + Vector3.up * 1f;
             // Visible bullet aims one unit above the player, spread up to 0.3 vertically and 1.2
             // sideways.
-            Vector3 target1 = target + Vector3.up * Random.Range(-0.3f, 0.3f) + Vector3.right * Random.Range(-1.2f, 1.2f);
-            int key2 = Random.Range(0, 100);
+            Vector3 bulletTarget = target + Vector3.up * Random.Range(-0.3f, 0.3f) + Vector3.right * Random.Range(-1.2f, 1.2f);
+            int rndRetarget = Random.Range(0, 100);
             // About 30% of shots are retargeted to land 1.5 to 3.5 units ahead in world forward.
-            if (key2 < 30)
+            if (rndRetarget < 30)
             {
-                target1 = Player.position + Vector3.forward * Random.Range(1.5f, 3.5f) + Vector3.right * Random.Range(-1.5f, 1.5f);
+                bulletTarget = Player.position + Vector3.forward * Random.Range(1.5f, 3.5f) + Vector3.right * Random.Range(-1.5f, 1.5f);
             }
 
             Transform newBullet = Instantiate(prefabBullet, BulletPos.position, BulletPos.rotation) as Transform;
-            newBullet.LookAt(target1);
+            newBullet.LookAt(bulletTarget);
             newBullet.GetComponent<Rigidbody>().velocity = newBullet.forward * bulletSpeed;
 
             // Ray hits layers 8 and 10; any hit on either one counts as damage to the player.
-            int x = 1 << 8 | 1 << 10;
-            if (Physics.Raycast(BulletPos.position, (PosDes - BulletPos.position).normalized, out _hit, 100f, x))
+            int layerMask = 1 << 8 | 1 << 10;
+            if (Physics.Raycast(BulletPos.position, (hitTargetPos - BulletPos.position).normalized, out _hit, 100f, layerMask))
             {
                 scriptPlayerController.Defense(damage);
             }
