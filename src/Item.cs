@@ -22,8 +22,8 @@ public class Item
 	public Item(int _id){
 		id=_id;
 		// The id is zero padded to three digits, so id 7 loads item_007.
-		TextAsset userText = (TextAsset)Resources.Load("Data/Item/item_"+string.Format("{0:000}", id));
-		StringReader reader = new StringReader(userText.text); 
+		TextAsset itemText = (TextAsset)Resources.Load("Data/Item/item_"+string.Format("{0:000}", id));
+		StringReader reader = new StringReader(itemText.text); 
 		string line; 
 		while( ( line = reader.ReadLine() ) != null ) //Loops through each line in textfile
 		{ 
@@ -47,10 +47,10 @@ public class Item
 				// second attribute line replaces the dictionary.
 				string[] att = parts[1].Split(',');
 				if(att.Length>0){
-					foreach(string test in att){
-						string[] testRow = test.Split(':');
-						if(testRow.Length>1){
-							attribute.Add(testRow[0],testRow[1]);
+					foreach(string pair in att){
+						string[] keyValue = pair.Split(':');
+						if(keyValue.Length>1){
+							attribute.Add(keyValue[0],keyValue[1]);
 						}
 					}
 				}
