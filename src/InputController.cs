@@ -204,7 +204,6 @@ public class InputController : MonoBehaviour
 		{
 			if(Input.touchCount > 0)
 			{
-				Vector3 touchPos ;
 				// finger1ForCamera holds a fingerId, or -1 when no finger owns the camera; touches
 				// that start over UI are skipped so buttons do not also turn the camera.
 				if(finger1ForCamera == -1)
@@ -214,7 +213,6 @@ public class InputController : MonoBehaviour
 						if(eventSystem.IsPointerOverGameObject(Input.touches[i].fingerId))
 							continue;
 						Touch t = Input.touches[i];
-						touchPos = ConvertSpaceToGUICoor(new Vector3(t.position.x, t.position.y, 0));
 						if(t.fingerId != finger2ForCamera && t.phase == TouchPhase.Began)
 						{
 							finger1ForCamera = t.fingerId;
@@ -230,11 +228,10 @@ public class InputController : MonoBehaviour
 						if(eventSystem.IsPointerOverGameObject(Input.touches[i].fingerId))
 							continue;
 						Touch t = Input.touches[i];
-						touchPos = ConvertSpaceToGUICoor(new Vector3(t.position.x, t.position.y, 0));
 
 						// A second new touch is recorded so that, while it is down, the first
 						// finger no longer rotates the camera.
-						if(t.fingerId != finger1ForCamera &&t.fingerId != finger1ForCamera && t.phase == TouchPhase.Began)
+						if(t.fingerId != finger1ForCamera && t.phase == TouchPhase.Began)
 						{
 							finger2ForCamera = t.fingerId;
 							break;
